@@ -51,6 +51,7 @@ namespace MiveZa.Windows.Updater.SharpPack.Plugin
                 if (projects.Count < 1) continue;
 
                 DirectoryInfo info = new DirectoryInfo(slnDir);
+                ws = null;
                 // Checks the solution folder, then each parent up to the drive root, so a
                 // workspace mapped to any ancestor folder is found.
                 while (ws == null)
@@ -60,9 +61,8 @@ namespace MiveZa.Windows.Updater.SharpPack.Plugin
                     info = info.Parent;
                 }
                 
-                // Stops at the first workspace the user may use. Without use permission the loop
-                // tries the next server, but ws is already set, so the folder walk never runs
-                // again.
+                // Stops at the first workspace the user may use; without use permission the loop
+                // tries the next server.
                 if (ws != null && ws.HasUsePermission) break;
             }
 
