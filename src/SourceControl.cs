@@ -38,7 +38,7 @@ namespace MiveZa.Windows.Updater.SharpPack.Plugin
             var projections=projectCollections.Where(c => !c.Offline);
             if (!projections.Any())
             {
-                _table.Add(slnDir, null );
+                _table[slnDir] = null;
                 return null;
              }
             Workspace ws = null;
@@ -66,7 +66,7 @@ namespace MiveZa.Windows.Updater.SharpPack.Plugin
                 if (ws != null && ws.HasUsePermission) break;
             }
 
-            _table.Add(slnDir, ws);
+            _table[slnDir] = ws;
 
             return ws;
         }
