@@ -33,7 +33,7 @@ namespace MiveZa.Windows.Updater.SharpPack.Plugin
             // again.
             if (_table.Contains(slnDir)) return _table[slnDir] as Workspace;
              
-           var projectCollections = new List<RegisteredProjectCollection>(RegisteredTfsConnections.GetProjectCollections());
+           var projectCollections = RegisteredTfsConnections.GetProjectCollections();
             // Offline collections are skipped so no server is contacted while disconnected.
             var projections=projectCollections.Where(c => !c.Offline);
             if (!projections.Any())
