@@ -35,14 +35,14 @@ namespace MiveZa.Windows.Updater.SharpPack.Plugin
              
            var projectCollections = RegisteredTfsConnections.GetProjectCollections();
             // Offline collections are skipped so no server is contacted while disconnected.
-            var projections=projectCollections.Where(c => !c.Offline);
-            if (!projections.Any())
+            var onlineCollections=projectCollections.Where(c => !c.Offline);
+            if (!onlineCollections.Any())
             {
                 _table[slnDir] = null;
                 return null;
              }
             Workspace ws = null;
-            foreach (var p in projections)
+            foreach (var p in onlineCollections)
             {
                 TfsTeamProjectCollection projectCollection = TfsTeamProjectCollectionFactory.GetTeamProjectCollection(p);
                 VersionControlServer vcs = (VersionControlServer)projectCollection.GetService(typeof(VersionControlServer));
